@@ -61,6 +61,24 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void SoundByExactNameBeforeAPartialMatch()
+    {
+        Route();
+        for (int i = 0; i < 40; i++)
+        {
+            SoundPlayer.Instance.Play("hit");
+            SoundPlayer.Instance.Play("none");
+        }
+        Assert.DoesNotContain("[sound] hitx", this.Printed);
+        Assert.Equal(40, Regex.Matches(this.Printed, "sound").Count);
+        for (int i = 0; i < 40; i++)
+        {
+            SoundPlayer.Instance.Play("it");
+        }
+        Assert.Contains("[sound] hitx", this.Printed);
+    }
+
+    [Fact]
     public void RedLightPassedFacingTheSameWayIsNotFined()
     {
         Route();
