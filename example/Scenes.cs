@@ -233,10 +233,10 @@ public static class Scenes
     {
         foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
         {
-            if (f.GetValue(script) == null && (f.FieldType == typeof(GameObject) || f.FieldType == typeof(Transform) || typeof(UIWidget).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(UIProgressBar)))
+            if (f.GetValue(script) == null && (f.FieldType == typeof(GameObject) || typeof(UIWidget).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(UIProgressBar)))
             {
                 GameObject g = Make(f.Name, ui);
-                f.SetValue(script, f.FieldType == typeof(GameObject) ? g : f.FieldType == typeof(Transform) ? g.transform : (object)g.AddComponent(f.FieldType));
+                f.SetValue(script, f.FieldType == typeof(GameObject) ? g : (object)g.AddComponent(f.FieldType));
             }
         }
     }

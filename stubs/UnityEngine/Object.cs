@@ -26,8 +26,6 @@ namespace UnityEngine
 		public static bool operator ==(Object a, Object b) { return ReferenceEquals(a, b) || (!a && !b); }
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 
-		public override string ToString() { return this.name; }
-
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return Instantiate(original, position, rotation, null);
