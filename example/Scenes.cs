@@ -75,6 +75,7 @@ public static class Scenes
         control.marsrut2 = new[] { stop[0], stop[2], stop[1] };
         control.marsrut3 = new[] { stop[1], stop[2], stop[0] };
         control.marsrut4 = new[] { stop[2], stop[1], stop[0] };
+        new[] { control.marsrut1, control.marsrut2, control.marsrut3, control.marsrut4 }[PlayerPrefs.GetInt("numberRoute")][0].GetComponent<BusStopPasControl>().ActivePassengers();
         control.mapContr = Make("map").AddComponent<MapController>();
         control.mapMarshr1 = Make("mapMarshr1", control.mapContr.gameObject);
         control.mapMarshr2 = Make("mapMarshr2", control.mapContr.gameObject);
@@ -133,9 +134,9 @@ public static class Scenes
         waiting.AddComponent<SpawnerUnderBusStop>();
         for (int i = 0; i < 2; i++)
         {
-            Make("passenger", waiting, new Vector3(2f, 0f, 2f * i - 1f)).SetActive(index == 0);
+            Make("passenger", waiting, new Vector3(2f, 0f, 2f * i - 1f)).SetActive(false);
         }
-        trigger.enabled = index == 0;
+        trigger.enabled = false;
         return stop.transform;
     }
 
