@@ -24,10 +24,10 @@ public static class Program
     }
 
     /// <summary>
-    /// key NAME: a key down for one frame; wait SECONDS: frames for that long; drive GAS BRAKE STEER: the
-    /// bus's pedals and wheel, kept until changed; show NAME: an object and its scripts' simple fields;
-    /// any other word: a button press calling that public method, with any words after it as arguments,
-    /// on the running scene's active scripts.
+    /// key NAME [FRAMES]: a key down for one frame, or held for that many; wait SECONDS: frames for that
+    /// long; drive GAS BRAKE STEER: the bus's pedals and wheel, kept until changed; show NAME: an object
+    /// and its scripts' simple fields; any other word: a button press calling that public method, with
+    /// any words after it as arguments, on the running scene's active scripts.
     /// </summary>
     public static void Command(string line)
     {
@@ -40,7 +40,7 @@ public static class Program
         {
             if (words[0] == "key")
             {
-                Engine.Press(Enum.Parse<KeyCode>(words[1]));
+                Engine.Press(Enum.Parse<KeyCode>(words[1]), words.Length > 2 ? int.Parse(words[2]) : 1);
             }
             else if (words[0] == "wait")
             {

@@ -363,6 +363,7 @@ public class BusController : MonoBehaviour
 						SPlayerPrefs.SetInt("SMoney", 0);
 						MoneyLabelControl.Instance.UpdateFromPrefs();
 					}
+					this.minusShtraf = 0;
 					this.goUp2 = true;
 				}
 			}
@@ -529,7 +530,7 @@ public class BusController : MonoBehaviour
 	{
 		this.labTypeShtraf.text = this.shtr1;
 		this.labShtrafValue.text = "-150$";
-		this.minusShtraf = 150;
+		this.minusShtraf += 150;
 		this.showShtrafflag = true;
 	}
 
@@ -537,7 +538,7 @@ public class BusController : MonoBehaviour
 	{
 		this.labTypeShtraf.text = this.shtr2;
 		this.labShtrafValue.text = "-100$";
-		this.minusShtraf = 100;
+		this.minusShtraf += 100;
 		this.showShtrafflag = true;
 	}
 
@@ -545,7 +546,7 @@ public class BusController : MonoBehaviour
 	{
 		this.labTypeShtraf.text = this.shtr3;
 		this.labShtrafValue.text = "-50$";
-		this.minusShtraf = 50;
+		this.minusShtraf += 50;
 		this.showShtrafflag = true;
 	}
 
@@ -553,7 +554,7 @@ public class BusController : MonoBehaviour
 	{
 		this.labTypeShtraf.text = this.shtr4;
 		this.labShtrafValue.text = "-25$";
-		this.minusShtraf = 25;
+		this.minusShtraf += 25;
 		this.showShtrafflag = true;
 	}
 

@@ -14,6 +14,6 @@ public class LoadingIndicator : MonoBehaviour
     void Update()
     {
         // Spins speed degrees per second and stalls while timeScale is 0.
-        tform.Rotate(tform.forward, Time.deltaTime * speed, Space.Self);
+        tform.Rotate(Vector3.forward, Time.deltaTime * speed, Space.Self);
     }
 }

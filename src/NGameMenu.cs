@@ -133,6 +133,8 @@ public class NGameMenu : MonoBehaviour
             }
             else
             {
+                AudioListener.pause = false;
+                Time.timeScale = 1f;
                 this.ShowLoading();
                 this.level = 0;
                 Application.LoadLevel(this.level);

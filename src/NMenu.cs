@@ -146,7 +146,7 @@ public class NMenu : MonoBehaviour
     {
         // Escape quits from the main panel and backs out of Settings. In any other state it does
         // nothing.
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             if (this.state == NMenu.NMenuState.Normal)
             {
@@ -236,6 +236,7 @@ public class NMenu : MonoBehaviour
         this.musicEnabledButton.SetActive(false);
         this.soundDisabledButton.SetActive(false);
         this.musicDisabledButton.SetActive(false);
+        this.volumeScroll.SetActive(false);
         rewardWindow.SetActive(false);
         butGift.SetActive(false);
         butShop.SetActive(false);

@@ -7,7 +7,7 @@ public class PoolObject : MonoBehaviour
     Transform currentTransform;
     Transform objectParent;
 
-    void Start()
+    void Awake()
     {
         currentTransform = transform;
         // Returned cars always go under the object named "TrafficPool", whatever parent GetObject

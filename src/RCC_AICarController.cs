@@ -213,8 +213,9 @@ public class RCC_AICarController : MonoBehaviour {
 				brakeInput = 0;
 		} else {
 			// Brake rises with overspeed relative to the zone limit: a 40 limit at speed 60 gives
-			// t 0.5 and brake 0.5. At or below the limit Lerp clamps t to 0, so brake is 0.
-			brakeInput = Mathf.Lerp (0, 1f, (carController.speed - maximumSpeedInBrakeZone) / (maximumSpeedInBrakeZone));
+			// t 0.5 and brake 0.5. At or below the limit Lerp clamps t to 0, so brake is 0. A limit
+			// of 0, a traffic light, holds full brake and no gas.
+			brakeInput = maximumSpeedInBrakeZone > 0 ? Mathf.Lerp (0, 1f, (carController.speed - maximumSpeedInBrakeZone) / (maximumSpeedInBrakeZone)) : 1f;
 		}
 				
 				
@@ -238,7 +239,7 @@ public class RCC_AICarController : MonoBehaviour {
 		else
 		{
 			if(!carController.changingGear)
-				gasInput = Mathf.Lerp(1f, 0f, carController.speed / maximumSpeedInBrakeZone);
+				gasInput = maximumSpeedInBrakeZone > 0 ? Mathf.Lerp(1f, 0f, carController.speed / maximumSpeedInBrakeZone) : 0f;
 			else
 				gasInput = 0f;
 		}
@@ -613,7 +614,7 @@ public class RCC_AICarController : MonoBehaviour {
 	}
 
 	private void OnDrawGizmosSelected() {
-		if (_tform) {
+		if (_tform && navigator.path.corners.Length > 0) {
 			NavMeshPath debugPath = navigator.path; 
 			Gizmos.color = Color.red;
 			Gizmos.DrawLine(_tform.position, debugPath.corners[0]);

@@ -79,7 +79,7 @@ public class SoundPlayer : MonoBehaviour
 
                 // Always plays at the world origin. point and forced are ignored.
                 AudioSource.PlayClipAtPoint(sounds[name], Vector3.zero);
-            } catch (UnityException ex) 
+            } catch (KeyNotFoundException ex) 
             {
                 Debug.Log("No sound founded: " + name + "\n" + ex.StackTrace); 
             }
@@ -118,6 +118,6 @@ public class SoundPlayer : MonoBehaviour
 		if (clipNames.Count == 0)
 			return name;
 		// Picks uniformly among the matching names.
-		return clipNames[(int)(UnityEngine.Random.value * clipNames.Count)];
+		return clipNames[UnityEngine.Random.Range(0, clipNames.Count)];
 	}
 }

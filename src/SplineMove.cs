@@ -59,6 +59,7 @@ public class SplineMove : MonoBehaviour
             spheres = new GameObject[SpheresCount];
             for (int i = 0; i < SpheresCount; i++)
                 spheres[i] = (GameObject)Instantiate(spherePrefab, new Vector3(-9999f, -9999f, -9999f), Quaternion.identity);
+            ShowPreview();
         }
 
         if (target != null)
@@ -95,7 +96,7 @@ public class SplineMove : MonoBehaviour
             if (targetPos != targetLastPosition)
             {
                 for (int i = 0; i < spheres.Length; i++)
-                    spheres[i].transform.position = curve.GetPoint(i * 0.1f / (spheres.Length / 10));
+                    spheres[i].transform.position = curve.GetPoint(i * 0.1f / (spheres.Length / 10f));
             }
             // targetLastPosition advances only while the preview is on. With the preview off, a
             // target that has moved makes the arc rebuild every frame.
@@ -131,6 +132,8 @@ public class SplineMove : MonoBehaviour
                 spheres[i] = (GameObject)Instantiate(spherePrefab, new Vector3(-9999f, -9999f, -9999f), Quaternion.identity);
         }
         isPreviewEnabled = true;
+        for (int i = 0; i < spheres.Length; i++)
+            spheres[i].transform.position = curve.GetPoint(i * 0.1f / (spheres.Length / 10f));
     }
 
     public void HidePreview()

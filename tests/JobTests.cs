@@ -15,7 +15,7 @@ public class JobTests : GameTest
         Assert.True(Shown("backButton") && Shown("lowGrToogle") && Shown("soundEnabledButton"));
         Assert.False(Shown("playButton"));
         Do("key Escape");
-        Assert.True(Shown("playButton"));
+        Assert.True(Shown("playButton") && !Engine.Find("volumeScroll").activeSelf);
         Do("OnRewartButton_Click");
         Assert.True(Shown("rewardWindow"));
         Do("OnShopButton_Click");
@@ -248,7 +248,7 @@ public class JobTests : GameTest
         Assert.Equal(1, Engine.Find("spawn1").transform.childCount);
         RCC_CarControllerV3 car = spawn0.GetChild(0).GetComponent<RCC_CarControllerV3>();
         Do("wait 5");
-        Assert.Equal(0f, car.speed);
+        Assert.True(car.speed == 0f && car.brakeInput == 1f && car.gasInput == 0f);
         Assert.InRange(car.transform.position.z, 55f, 65f);
         Do("wait 3");
         Assert.Equal(0f, car.speed);
@@ -378,18 +378,33 @@ public class JobTests : GameTest
         Assert.Null(GameObject.Find("effect"));
     }
 
-    [Fact]
-    public void J22_ArcPreview()
+    [Theory]
+    [InlineData(10)]
+    [InlineData(5)]
+    public void J22_ArcPreview(int count)
     {
+        Engine.SceneBuilder = level =>
+        {
+            Scenes.Build(level);
+            SplineMove scene = Engine.Find("arc")?.GetComponent<SplineMove>();
+            if (scene)
+            {
+                scene.SpheresCount = count;
+            }
+        };
         Route();
         SplineMove arc = Get<SplineMove>("arc");
         GameObject[] spheres = (GameObject[])typeof(SplineMove).GetField("spheres", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(arc);
-        Assert.Equal(10, spheres.Length);
-        Do("ShowPreview", "drive 1 0 0", "wait 1");
+        System.Action onArc = () => Assert.All(spheres.Select((s, i) => s.transform.position - arc.curve.GetPoint(i / (float)count)), d => Assert.True(d.magnitude < 0.01f));
+        Assert.Equal(count, spheres.Length);
+        onArc();
+        Do("HidePreview", "ShowPreview");
+        onArc();
+        Do("drive 1 0 0", "wait 1");
         Assert.Equal(Bus.position, arc.curve.c);
         Vector3 middle = (arc.curve.a + arc.curve.c) / 2f;
         Assert.Equal(middle + Vector3.up * (arc.curve.c - arc.curve.a).magnitude / 2f, arc.curve.b);
-        Assert.All(spheres.Select((s, i) => s.transform.position - arc.curve.GetPoint(i * 0.1f)), d => Assert.True(d.magnitude < 0.01f));
+        onArc();
         Do("HidePreview");
         Assert.All(spheres, s => Assert.Equal(new Vector3(-9999f, -9999f, -9999f), s.transform.position));
     }

@@ -76,6 +76,8 @@ public class RuleTests : GameTest
             SoundPlayer.Instance.Play("it");
         }
         Assert.Contains("[sound] hitx", this.Printed);
+        SoundPlayer.PlaySound("none");
+        Assert.Contains("No sound founded: none", this.Printed);
     }
 
     [Fact]
@@ -121,13 +123,13 @@ public class RuleTests : GameTest
     {
         Do("OnRewartButton_Click", "key Escape");
         Assert.True(Shown("rewardWindow") && !Engine.quit);
-        Do("OnSettingsButton_Click", "key Escape");
+        Do("OnSettingsButton_Click", "key Escape 3");
         Assert.True(Shown("playButton") && !Engine.quit);
         Route();
         Do("key Escape");
         Assert.True(Time.timeScale == 0f && Shown("playBackButton"));
         Do("key Escape");
-        Assert.Equal(0, Application.loadedLevel);
+        Assert.True(Application.loadedLevel == 0 && !AudioListener.pause);
         Do("key Escape");
         Assert.True(Engine.quit);
     }
