@@ -33,7 +33,7 @@ public class BusAI : MonoBehaviour
 
 	private RaycastHit[] hits;
 
-	private int ghg;
+	private int stopSideHits;
 
 	private bool toiStoronoi = false;
 
@@ -94,15 +94,15 @@ public class BusAI : MonoBehaviour
 			// Casts 15 units backwards from the entry door; a hit tagged "checkBS" means the door
 			// side faces the stop.
 			this.hits = Physics.RaycastAll(this.vhod.position, -this.vhod.forward, 15f);
-			this.ghg = 0;
+			this.stopSideHits = 0;
 			for (int i = 0; i < this.hits.Length; i++)
 			{
 				if (this.hits[i].collider.CompareTag("checkBS"))
 				{
-					this.ghg++;
+					this.stopSideHits++;
 				}
 			}
-			if (this.ghg > 0)
+			if (this.stopSideHits > 0)
 			{
 				this.toiStoronoi = true;
 			}
@@ -161,7 +161,7 @@ public class BusAI : MonoBehaviour
 				{
 					BusController.Instance.mainSittingsPers.SetActive(true);
 				}
-				this.RotNaoborot();
+				this.ShuffleSeats();
 			}
 			else
 			{
@@ -174,7 +174,7 @@ public class BusAI : MonoBehaviour
 	/// Shuffles the seat points, then moves the seated figures onto them. sittingPers must hold at
 	/// least as many entries as ptb.
 	/// </summary>
-	private void RotNaoborot()
+	private void ShuffleSeats()
 	{
 		System.Random random = new System.Random();
 		for (int i = this.ptb.Length - 1; i >= 0; i--)

@@ -169,7 +169,7 @@ public class BusController : MonoBehaviour
 
 	private int typeBonus = -1;
 
-	private int zzzppp;
+	private int salary;
 
 	public bool itsBigCity;
 
@@ -288,7 +288,7 @@ public class BusController : MonoBehaviour
 			this.plusCash = this.ticketPrices[this.numBus] + (int)((float)this.ticketPrices[this.numBus] * 0.65f);
 		}
 		Debug.Log("Real ticket price = " + this.plusCash.ToString());
-		this.zzzppp = GameInfo.Instance.zarplats[this.numBus];
+		this.salary = GameInfo.Instance.zarplats[this.numBus];
 		this.goUp2 = true;
 		this.curColorPlus2 = this.uisprShtrafi.color;
 		this.ShowMessage1();
@@ -489,10 +489,10 @@ public class BusController : MonoBehaviour
 			{
 				checkCount = 0;
 				PlayerPrefs.SetInt("CheckZP", checkCount);
-				this.labZpValue.text = this.zzzppp + " $";
+				this.labZpValue.text = this.salary + " $";
 				this.sprPlusZP.SetActive(true);
 				int money = SPlayerPrefs.GetInt("SMoney");
-				money += this.zzzppp;
+				money += this.salary;
 				SPlayerPrefs.SetInt("SMoney", money);
 				MoneyLabelControl.Instance.UpdateFromPrefs();
 			}

@@ -118,9 +118,9 @@ public class NMenu : MonoBehaviour
 
         // A missing key reads 0. On the first launch this sets the music volume to 0.5 once and
         // marks firstStart as 1.
-        int flag = PlayerPrefs.GetInt("firstStart");
+        int firstStart = PlayerPrefs.GetInt("firstStart");
 
-        if (flag != 1)
+        if (firstStart != 1)
         {
             PlayerPrefs.SetFloat("musicVolume", 0.5f);
             PlayerPrefs.SetInt("firstStart", 1);

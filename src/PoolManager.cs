@@ -70,11 +70,11 @@ public class PoolManager : MonoBehaviour
 
     void AddObject(int numberOfCar, Transform parentTransform)
     {
-        GameObject temp = Instantiate(SpawnTrafficCars.Instance.carPrefabs[numberOfCar], parentTransform.position, parentTransform.rotation, parentTransform) as GameObject;
-        temp.name = SpawnTrafficCars.Instance.carPrefabs[numberOfCar].name;
-        objects.Add(temp.GetComponent<PoolObject>());
+        GameObject car = Instantiate(SpawnTrafficCars.Instance.carPrefabs[numberOfCar], parentTransform.position, parentTransform.rotation, parentTransform) as GameObject;
+        car.name = SpawnTrafficCars.Instance.carPrefabs[numberOfCar].name;
+        objects.Add(car.GetComponent<PoolObject>());
         // Inactive marks the car as free for GetObject.
-        temp.SetActive(false);
+        car.SetActive(false);
     }
 
 }

@@ -117,8 +117,8 @@ public class SplineMove : MonoBehaviour
         // half their distance. For example, 10 units apart gives a point 5 units up. The distance
         // is measured from transform.position, not startPos.
         Vector3 direction = targetPos - transform.position;
-        Vector3 center1 = Vector3.MoveTowards(transform.position, targetPos, direction.magnitude / 2);
-        center = center1 + Vector3.up * direction.magnitude / 2;
+        Vector3 midpoint = Vector3.MoveTowards(transform.position, targetPos, direction.magnitude / 2);
+        center = midpoint + Vector3.up * direction.magnitude / 2;
 
         curve = new Bezier3(startPos, center, targetPos);
     }
@@ -163,13 +163,13 @@ public class Bezier3
     public virtual Vector3 GetPoint(float t)
     {
         float oneMinusT = 1 - t;
-        float fTimesq = oneMinusT * oneMinusT;
-        float twoTime1minT = 2 * t * oneMinusT;
-        float tTimesq = t * t;
+        float oneMinusTSquared = oneMinusT * oneMinusT;
+        float twoTOneMinusT = 2 * t * oneMinusT;
+        float tSquared = t * t;
 
         return new Vector3(
-            a.x * fTimesq + b.x * twoTime1minT + c.x * tTimesq,
-            a.y * fTimesq + b.y * twoTime1minT + c.y * tTimesq,
-            a.z * fTimesq + b.z * twoTime1minT + c.z * tTimesq);
+            a.x * oneMinusTSquared + b.x * twoTOneMinusT + c.x * tSquared,
+            a.y * oneMinusTSquared + b.y * twoTOneMinusT + c.y * tSquared,
+            a.z * oneMinusTSquared + b.z * twoTOneMinusT + c.z * tSquared);
     }
 }
