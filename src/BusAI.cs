@@ -79,7 +79,7 @@ public class BusAI : MonoBehaviour
 			// off at the very first stop.
 			if (!BusController.Instance.firstGivenMoney)
 			{
-				GameObject exitSpawner = UnityEngine.Object.Instantiate(this.pedikiExitPrefab, this.vihod.position, this.vihod.rotation) as GameObject;
+				GameObject exitSpawner = UnityEngine.Object.Instantiate(this.pedikiExitPrefab, this.vihod.position, this.vihod.rotation);
 				exitSpawner.GetComponent<SpawnerExitPassengers>()._target = this.curBusStop.transform;
 				exitSpawner.GetComponent<SpawnerExitPassengers>()._target2 = this.curBusStop.GetComponent<BusStopPasControl>().nearWP;
 				exitSpawner.GetComponent<SpawnerExitPassengers>().SetTargetToPassengers();

@@ -285,7 +285,7 @@ public class BusController : MonoBehaviour
 		if (this.itsVillage)
 		{
 			// Village fare adds 65 percent, truncated: a price of 30 gives 30 + 19 = 49.
-			this.plusCash = this.ticketPrices[this.numBus] + (int)((float)this.ticketPrices[this.numBus] * 0.65f);
+			this.plusCash = this.ticketPrices[this.numBus] + (int)(this.ticketPrices[this.numBus] * 0.65f);
 		}
 		Debug.Log("Real ticket price = " + this.plusCash.ToString());
 		this.salary = GameInfo.Instance.zarplats[this.numBus];

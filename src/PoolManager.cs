@@ -70,7 +70,7 @@ public class PoolManager : MonoBehaviour
 
     void AddObject(int numberOfCar, Transform parentTransform)
     {
-        GameObject car = Instantiate(SpawnTrafficCars.Instance.carPrefabs[numberOfCar], parentTransform.position, parentTransform.rotation, parentTransform) as GameObject;
+        GameObject car = Instantiate(SpawnTrafficCars.Instance.carPrefabs[numberOfCar], parentTransform.position, parentTransform.rotation, parentTransform);
         car.name = SpawnTrafficCars.Instance.carPrefabs[numberOfCar].name;
         objects.Add(car.GetComponent<PoolObject>());
         // Inactive marks the car as free for GetObject.

@@ -58,7 +58,7 @@ public class SplineMove : MonoBehaviour
             // Spheres are parked at -9999 on every axis until they are placed.
             spheres = new GameObject[SpheresCount];
             for (int i = 0; i < SpheresCount; i++)
-                spheres[i] = (GameObject)Instantiate(spherePrefab, new Vector3(-9999f, -9999f, -9999f), Quaternion.identity);
+                spheres[i] = Instantiate(spherePrefab, new Vector3(-9999f, -9999f, -9999f), Quaternion.identity);
             ShowPreview();
         }
 
@@ -129,7 +129,7 @@ public class SplineMove : MonoBehaviour
         {
             spheres = new GameObject[SpheresCount];
             for (int i = 0; i < SpheresCount; i++)
-                spheres[i] = (GameObject)Instantiate(spherePrefab, new Vector3(-9999f, -9999f, -9999f), Quaternion.identity);
+                spheres[i] = Instantiate(spherePrefab, new Vector3(-9999f, -9999f, -9999f), Quaternion.identity);
         }
         isPreviewEnabled = true;
         for (int i = 0; i < spheres.Length; i++)
