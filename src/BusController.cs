@@ -300,8 +300,8 @@ public class BusController : MonoBehaviour
 			this.openDoorSource = RCC_CreateAudioSource.NewAudioSource(base.gameObject, "OpenDoor Sound AudioSource", 5f, 10f, 1f, this.openDoorClip, false, false, false);
 			this.openDoorSource.spatialBlend = 0f;
 		}
-		this.targetPosition = new Vector3(0f, 0f, 0f);
-		this.newArrowTarget = new Vector3(0f, 0f, 0f);
+		this.targetPosition = Vector3.zero;
+		this.newArrowTarget = Vector3.zero;
 		// Handlers are removed in OnDisable so a destroyed controller does not receive ad events.
 		GoogleMobileAd.OnRewardedVideoLoaded += this.HandleOnRewardedVideoLoaded;
 		GoogleMobileAd.OnRewardedVideoAdClosed += this.HandleOnRewardedVideoAdClosed;
@@ -468,7 +468,7 @@ public class BusController : MonoBehaviour
 		this.mapContr.busStopTform = this.curMarsrut[this.curBusStop];
 		// The stop position is snapped to the navmesh within 20 units; if nothing is found the
 		// path target keeps its previous value.
-		if (NavMesh.SamplePosition(this.curMarsrut[this.curBusStop].position, out this.navHit, 20f, -1))
+		if (NavMesh.SamplePosition(this.curMarsrut[this.curBusStop].position, out this.navHit, 20f, NavMesh.AllAreas))
 		{
 			this.targetPosition = this.navHit.position;
 			this.carPathControl.target = this.targetPosition;

@@ -23,7 +23,7 @@ public class CameraRotator : MonoBehaviour
     {
         if (!enable) { return; }
 
-        Vector3 axis = new Vector3(1f, 0, 0);
+        Vector3 axis = Vector3.right;
 
         switch (mode)
         {

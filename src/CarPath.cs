@@ -14,7 +14,7 @@ public class CarPath : MonoBehaviour
 
 	private void FixedUpdate()
 	{
-		if (NavMesh.CalculatePath(base.transform.position, this.target, -1, this.path))
+		if (NavMesh.CalculatePath(base.transform.position, this.target, NavMesh.AllAreas, this.path))
 		{
 			this.linePositions = this.path.corners;
 		}

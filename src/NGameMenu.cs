@@ -112,8 +112,8 @@ public class NGameMenu : MonoBehaviour
 
     private void Start()
     {
-        // -1 is SleepTimeout.NeverSleep and keeps the screen on during play.
-        Screen.sleepTimeout = -1;
+        // Keeps the screen on during play.
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         this.state = NGameMenu.NGameMenuState.Normal;
     }
 

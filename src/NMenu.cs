@@ -132,7 +132,7 @@ public class NMenu : MonoBehaviour
         // UserSettings is loaded before any panel that shows its values.
         UserSettings.ReadPrefs();
         this.state = NMenu.NMenuState.Normal;
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         // ShowNormal does not touch loadingTexture, so it is hidden here.
         loadingTexture.SetActive(false);
     }

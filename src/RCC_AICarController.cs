@@ -54,7 +54,7 @@ public class RCC_AICarController : MonoBehaviour {
 
 	private Vector3 pivotPos = Vector3.zero;
 	private Vector3 forward = Vector3.zero;
-	private Vector3 forwardVector = new Vector3(0f, 0f, 1f);
+	private Vector3 forwardVector = Vector3.forward;
 
 	private RaycastHit hit;
 	private bool playerHit = false;

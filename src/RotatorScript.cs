@@ -4,7 +4,7 @@ public class RotatorScript : MonoBehaviour
 {
     private Renderer rend;
     public float Speed = 1.0f;
-    public Vector3 RotateVector = new Vector3(0, 1, 0);
+    public Vector3 RotateVector = Vector3.up;
     public bool BoundsCenterMode = false;
     private Transform _tform;
 

@@ -170,6 +170,8 @@ namespace UnityEngine
 	/// <summary>All ground is walkable, and a path is the straight line from its start to its end.</summary>
 	public static class NavMesh
 	{
+		public const int AllAreas = -1;
+
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
 			hit = new NavMeshHit { position = sourcePosition };
