@@ -160,7 +160,7 @@ public class BusController : MonoBehaviour
 
 	private Vector3 newArrowTarget;
 
-	private int lng;
+	private int pathPointCount;
 
 	private int numBus;
 
@@ -317,10 +317,10 @@ public class BusController : MonoBehaviour
 	private void FixedUpdate()
 	{
 		this.labPerevezValue.text = this.sumTransported.ToString();
-		this.lng = this.carPathControl.linePositions.Length;
-		if (this.lng > 1)
+		this.pathPointCount = this.carPathControl.linePositions.Length;
+		if (this.pathPointCount > 1)
 		{
-			this.newArrowTarget = this.carPathControl.linePositions[this.lng - 1];
+			this.newArrowTarget = this.carPathControl.linePositions[this.pathPointCount - 1];
 			// The arrow turns toward the second path point, the next corner ahead, rather than the
 			// final target.
 			this.arrow.rotation = Quaternion.Lerp(this.arrow.rotation, Quaternion.LookRotation(this.carPathControl.linePositions[1] - this.arrow.position), 8f * Time.deltaTime);
